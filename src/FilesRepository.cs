@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 //using DI
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Reflection;
 using Zensaro.WorkflowFramework;
 using Zensaro.Core.Common;

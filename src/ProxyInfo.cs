@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 // DI
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Reflection;
 // General
 using Zensaro.Common.Data.Configurations;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Reflection;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zensaro.WorkflowFramework;
 using Zensaro.Core.Common;
 

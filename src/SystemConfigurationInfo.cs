@@ -8,7 +8,7 @@ using Zensaro.Core.Common;
 using System.Reflection;
 
 // DI
-using Microsoft.Practices.Unity;
+using Unity;
 using Zensaro.WorkflowFramework;
 using System.Threading;
 using System.IO;
@@ -209,8 +209,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
                 (transmiss.AWConfigurationFullName);
 
             configUpdateFile = Path.Combine(configUpdateFile, Path.GetFileName
-                (transmiss.AWUserSettingFullName.Substring(0, transmiss.AWUserSettingFullName.IndexOf
-                ('.'))));
+                (transmiss.AWUserSettingFullName).Split('.')[0]);
             configUpdateFile += ".xml";
             
             if (!System.IO.File.Exists(configUpdateFile))

@@ -1,0 +1,8 @@
+namespace Zensaro.AnalysisApplication.Infrastructure.Interfaces
+{
+    public interface ICheckDirector
+    {
+        string Dir { get; set; }
+        bool DirectoryExist();
+    }
+}
