@@ -28,7 +28,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             string strDefaultPath;
             strDefaultPath = instance.GetFileName(DialogHistroyPath.OutputResultsPath);
 
-            if (!System.IO.Directory.Exists(strDefaultPath))
+            if (!String.IsNullOrEmpty(strDefaultPath) && !System.IO.Directory.Exists(strDefaultPath))
             {
                 System.IO.Directory.CreateDirectory(strDefaultPath);
             }
@@ -101,7 +101,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             string strDefaultPath;
             strDefaultPath = instance.GetFileName(DialogHistroyPath.SampleOutputFileFolder);
 
-            if (!System.IO.Directory.Exists(strDefaultPath))
+            if (!String.IsNullOrEmpty(strDefaultPath) && !System.IO.Directory.Exists(strDefaultPath))
             {
                 System.IO.Directory.CreateDirectory(strDefaultPath);
             }
@@ -118,7 +118,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             string strDefaultPath;
             strDefaultPath = instance.GetFileName(DialogHistroyPath.CalibrationOutputFileFolder);
 
-            if (!System.IO.Directory.Exists(strDefaultPath))
+            if (!String.IsNullOrEmpty(strDefaultPath) && !System.IO.Directory.Exists(strDefaultPath))
             {
                 System.IO.Directory.CreateDirectory(strDefaultPath);
             }
@@ -131,7 +131,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             string strDefaultPath;
             strDefaultPath = instance.GetFileName(DialogHistroyPath.CentralQCHistoryFilePath);
 
-            if (!System.IO.Directory.Exists(strDefaultPath))
+            if (!String.IsNullOrEmpty(strDefaultPath) && !System.IO.Directory.Exists(strDefaultPath))
             {
                 System.IO.Directory.CreateDirectory(strDefaultPath);
             }

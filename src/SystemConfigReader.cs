@@ -33,7 +33,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
         /// <returns></returns>
         private bool CreateNewCfgFile(string fileName)
         {
-            XmlTextWriter textWriter;
+            XmlTextWriter textWriter = null;
             try
             {
                 textWriter = new XmlTextWriter(fileName, System.Text.Encoding.UTF8);
@@ -51,6 +51,11 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
                  ex.Source,
                  ex.StackTrace);
                 m_Logger.Write(strMessage, Category.Exception, Severity.Critical);
+            }
+            finally
+            {
+                if (textWriter != null)
+                    textWriter.Close();
             }
             return false;
         }
@@ -246,7 +251,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             else
                 strDefaultPath = ReadHistoryPath(enumDialog, "DefaultPath");
 
-            if (!System.IO.Directory.Exists(strDefaultPath))
+            if (!String.IsNullOrEmpty(strDefaultPath) && !System.IO.Directory.Exists(strDefaultPath))
             {
                 System.IO.Directory.CreateDirectory(strDefaultPath);
             }

@@ -348,6 +348,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
                     catch
                     {
                         errorMessage = string.Format("The  required library path \"{0}\" could not be created. Please contact Zensaro Support.", LibraryFilePath);
+                        fatalError = true;
                         return false;
                     }
                 }

@@ -68,6 +68,10 @@ namespace SystemConfigurationTests
             Directory.Delete(folder.PathOf("Current"));
             Assert.Equal("Out", FilesRepository.GetOutputFilePath());
             Assert.True(Directory.Exists(folder.PathOf("Out")));
+
+            // A dialog with neither path stored gives "" instead of throwing.
+            WithParameterConfig("");
+            Assert.Equal("", FilesRepository.GetCalibrationOutputFileFolder());
         }
 
         [Fact]
