@@ -14,13 +14,9 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
     {
          // Logger
         private ILogger m_Logger;
-        IUnityContainer container;
                 
         public SystemConfigReader()
         {
-            // This assigns the field to itself, so container stays null. Nothing in this class
-            // reads it.
-            this.container = container;
             m_Logger = WorkflowFramework.DIContainer.Resolve<ILogger>(
                 Utilities.IxmelorResource.TextLoggerKey);
          }
