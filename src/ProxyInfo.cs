@@ -84,9 +84,9 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
 
                 // Only the text "true", in any letter case, enables the proxy. Any other value
                 // gives false.
-                ProxyEnable = (access.GetValue(
+                ProxyEnable = access.GetValue(
                     Utilities.IxmelorResource.ConfigProxyEnable).ToLower().Equals(
-                    "true") ? true : false);
+                    "true");
                 ProxyAddress = access.GetValue(
                     Utilities.IxmelorResource.ConfigProxyAddress);
                 ProxyPort = access.GetValue(

@@ -79,7 +79,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
                 if (nodes.Count > 0 &&
                      nodes[0].Attributes[attributeName] != null)
                 {
-                    attributeVal = nodes[0].Attributes[attributeName].Value.ToString();
+                    attributeVal = nodes[0].Attributes[attributeName].Value;
                     bResult = true;
                 }
             }

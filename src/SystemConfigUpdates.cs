@@ -30,9 +30,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             XmlDocument xmlUpdateFile = new XmlDocument();
             xmlUpdateFile.XmlResolver = null;
             xmlUpdateFile.Load(updateFile); 
-            XmlNode nodeRoot=null;
-
-            nodeRoot = xmlUpdateFile.DocumentElement;
+            XmlNode nodeRoot = xmlUpdateFile.DocumentElement;
             if (nodeRoot == null || !nodeRoot.HasChildNodes)
                 return;
 

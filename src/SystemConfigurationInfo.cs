@@ -151,8 +151,7 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
                         
             // Empty entries are dropped, so a trailing ';' written by ToOneString adds no empty
             // path. For example "a;b;" gives "a" and "b".
-            string strPath = strSourcePath;
-            String[] arrPath = strPath.Split(new string[] { ";" }, 
+            String[] arrPath = strSourcePath.Split(new string[] { ";" }, 
                 StringSplitOptions.RemoveEmptyEntries);
             InputSamplePaths = new ObservableCollection<string>(arrPath);
         }
