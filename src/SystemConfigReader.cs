@@ -222,10 +222,10 @@ namespace Zensaro.AnalysisApplication.SystemConfigurationInfo
             return sTemp;
         }
 
-        public string ReadParameter(DialogHistroyPath strSecc, string strPathType)
+        public string ReadParameter(DialogHistroyPath enumDialog, string strPathType)
         {
             string sTemp = "";
-            GetAttributeValue(strSecc, strPathType, out sTemp);
+            GetAttributeValue(enumDialog, strPathType, out sTemp);
             return sTemp;
         }
 
