@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Reflection;
-using Unity;
 using Zensaro.WorkflowFramework;
 using Zensaro.Core.Common;
 
